@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace SetupCustomAction.Tests
+{
+    /// <summary>
+    /// Runs the built program as an installer does. The tests share its log file, so they run one at a time.
+    /// </summary>
+    public class ProgramTests
+    {
+        static readonly string m_exe = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../src/bin/Debug/net48/SetupCustomAction.exe"));
+        static readonly string m_log = Path.ChangeExtension(m_exe, ".log");
+
+        static string DriverFolder()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(folder, "a.inf"), "");
+            File.WriteAllText(Path.Combine(folder, "b.inf"), "");
+            return folder;
+        }
+
+        static Process Start(params string[] arguments)
+        {
+            File.Delete(m_log);
+            ProcessStartInfo info = new ProcessStartInfo("mono", m_exe + " " + string.Join(" ", arguments)) { RedirectStandardInput = true };
+            return Process.Start(info);
+        }
+
+        [Fact]
+        public void MupReturnsDPInstResultAndLogsTheRun()
+        {
+            string folder = DriverFolder();
+            Process program = Start("/MUP", folder);
+            program.StandardInput.Close();
+            program.WaitForExit();
+
+            Assert.Equal(2, program.ExitCode);
+            string log = File.ReadAllText(m_log);
+            Assert.Contains(m_exe + " /MUP " + folder, log);
+            Assert.Contains("-FINISHED-", log);
+        }
+
+        [Fact]
+        public void WithoutMupSuccessIsReported()
+        {
+            Process program = Start(DriverFolder());
+            program.StandardInput.Close();
+            program.WaitForExit();
+
+            Assert.Equal(0, program.ExitCode);
+        }
+
+        [Fact]
+        public void NoFolderShowsTheErrorAndFails()
+        {
+            Process program = Start();
+            while (!program.WaitForExit(1000))
+            {
+                Process.Start("xdotool", "key Return").WaitForExit();
+            }
+
+            Assert.Equal(255, program.ExitCode);
+            Assert.Matches("ERROR .*No driver folder given", File.ReadAllText(m_log));
+        }
+    }
+}
