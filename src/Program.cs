@@ -96,10 +96,11 @@ namespace VersaPadSetupCustomAction
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
                 // Runs on a thread-pool thread, so an exception is shown here rather than reaching
-                // Main's handler; a failed Kill also skips the remaining processes this tick.
+                // Main's handler; a failed Kill also skips the remaining processes this tick. The
+                // runtime's abort of this thread as the program exits is left alone, not shown.
                 MessageBox.Show(ex.StackTrace);
             }
         }

@@ -21,10 +21,12 @@ namespace SetupCustomAction.Tests
             return folder;
         }
 
-        static Process Start(params string[] arguments)
+        static Process Start(bool display, params string[] arguments)
         {
             File.Delete(m_log);
             ProcessStartInfo info = new ProcessStartInfo("mono", m_exe + " " + string.Join(" ", arguments)) { RedirectStandardInput = true };
+            if (!display)
+                info.Environment.Remove("DISPLAY");
             return Process.Start(info);
         }
 
@@ -32,7 +34,7 @@ namespace SetupCustomAction.Tests
         public void MupReturnsDPInstResultAndLogsTheRun()
         {
             string folder = DriverFolder();
-            Process program = Start("/MUP", folder);
+            Process program = Start(false, "/MUP", folder);
             program.StandardInput.Close();
             program.WaitForExit();
 
@@ -45,7 +47,7 @@ namespace SetupCustomAction.Tests
         [Fact]
         public void WithoutMupSuccessIsReported()
         {
-            Process program = Start(DriverFolder());
+            Process program = Start(false, DriverFolder());
             program.StandardInput.Close();
             program.WaitForExit();
 
@@ -55,7 +57,7 @@ namespace SetupCustomAction.Tests
         [Fact]
         public void NoFolderShowsTheErrorAndFails()
         {
-            Process program = Start();
+            Process program = Start(true);
             while (!program.WaitForExit(1000))
             {
                 Process.Start("xdotool", "key Return").WaitForExit();
@@ -63,6 +65,22 @@ namespace SetupCustomAction.Tests
 
             Assert.Equal(255, program.ExitCode);
             Assert.Matches("ERROR .*No driver folder given", File.ReadAllText(m_log));
+        }
+
+        [Fact]
+        public void HungInstallIsKilledAndTheProgramStillFinishes()
+        {
+            string devcon = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Devcon");
+            File.Copy("/bin/sleep", devcon);
+            Process leftOver = Process.Start(devcon, "300");
+            Process program = Start(false, DriverFolder());
+
+            Assert.True(program.WaitForExit(120000));
+            Assert.Equal(0, program.ExitCode);
+            Assert.True(leftOver.HasExited);
+            string log = File.ReadAllText(m_log);
+            Assert.Contains("Killed Devcon", log);
+            Assert.Contains("Killed DPInst", log);
         }
     }
 }
