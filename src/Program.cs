@@ -72,12 +72,11 @@ namespace VersaPadSetupCustomAction
             {
                 // GetProcessesByName matches the process name without the ".exe" extension.
                 Process[] dpinst_pr = Process.GetProcessesByName("DPInst");
-                // Age is measured from RunTime, the process start, not from when the tool
-                // launched, so a DPInst started after the first minute can be killed on the next
-                // 15-second tick.
-                if ((DateTime.Now - RunTime).TotalSeconds > 60)
+                // Age is measured from each DPInst's own start, so only one that has run for over a
+                // minute is killed.
+                for (int j = 0; j < dpinst_pr.Length; j++)
                 {
-                    for (int j = 0; j < dpinst_pr.Length; j++)
+                    if ((DateTime.Now - dpinst_pr[j].StartTime).TotalSeconds > 60)
                     {
                         dpinst_pr[j].Kill();
                         m_logger.Debug("Killed DPInst");
@@ -87,9 +86,9 @@ namespace VersaPadSetupCustomAction
                 dpinst_pr = Process.GetProcessesByName("Devcon");
                 // Devcon gets a shorter grace period than DPInst: 30 seconds of process age
                 // instead of 60.
-                if ((DateTime.Now - RunTime).TotalSeconds > 30)
+                for (int j = 0; j < dpinst_pr.Length; j++)
                 {
-                    for (int j = 0; j < dpinst_pr.Length; j++)
+                    if ((DateTime.Now - dpinst_pr[j].StartTime).TotalSeconds > 30)
                     {
                         dpinst_pr[j].Kill();
                         m_logger.Debug("Killed Devcon");

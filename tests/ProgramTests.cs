@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace SetupCustomAction.Tests
@@ -72,8 +73,11 @@ namespace SetupCustomAction.Tests
         {
             string devcon = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Devcon");
             File.Copy("/bin/sleep", devcon);
-            Process leftOver = Process.Start(devcon, "300");
             Process program = Start(false, DriverFolder());
+            Thread.Sleep(10000);
+            Process leftOver = Process.Start(devcon, "300");
+            Thread.Sleep(28000);
+            Assert.False(leftOver.HasExited);
 
             Assert.True(program.WaitForExit(120000));
             Assert.Equal(0, program.ExitCode);
