@@ -71,26 +71,26 @@ namespace VersaPadSetupCustomAction
             try
             {
                 // GetProcessesByName matches the process name without the ".exe" extension.
-                Process[] dpinst_pr = Process.GetProcessesByName("DPInst");
+                Process[] processes = Process.GetProcessesByName("DPInst");
                 // Age is measured from each DPInst's own start, so only one that has run for over a
                 // minute is killed.
-                for (int j = 0; j < dpinst_pr.Length; j++)
+                for (int j = 0; j < processes.Length; j++)
                 {
-                    if ((DateTime.Now - dpinst_pr[j].StartTime).TotalSeconds > 60)
+                    if ((DateTime.Now - processes[j].StartTime).TotalSeconds > 60)
                     {
-                        dpinst_pr[j].Kill();
+                        processes[j].Kill();
                         m_logger.Debug("Killed DPInst");
                     }
                 }
 
-                dpinst_pr = Process.GetProcessesByName("Devcon");
+                processes = Process.GetProcessesByName("Devcon");
                 // Devcon gets a shorter grace period than DPInst: 30 seconds of process age
                 // instead of 60.
-                for (int j = 0; j < dpinst_pr.Length; j++)
+                for (int j = 0; j < processes.Length; j++)
                 {
-                    if ((DateTime.Now - dpinst_pr[j].StartTime).TotalSeconds > 30)
+                    if ((DateTime.Now - processes[j].StartTime).TotalSeconds > 30)
                     {
-                        dpinst_pr[j].Kill();
+                        processes[j].Kill();
                         m_logger.Debug("Killed Devcon");
                     }
                 }
