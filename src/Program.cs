@@ -108,10 +108,10 @@ namespace VersaPadSetupCustomAction
 
         private static void test()
         {
-            uint thing = 0;
-            uint thing2 = 0;
-            uint thing3 = 0;
-            uint thing10 = 0;
+            uint classLength = 0;
+            uint valueCount = 0;
+            uint subKeyCount = 0;
+            uint unused = 0;
             UIntPtr hKey = UIntPtr.Zero;
             System.Text.StringBuilder lpQueryClass = new System.Text.StringBuilder();
             int result = 0;
@@ -122,7 +122,7 @@ namespace VersaPadSetupCustomAction
                 IntPtr dataP = System.Runtime.InteropServices.Marshal.AllocHGlobal(data.Length);
                 System.Runtime.InteropServices.Marshal.Copy(System.Text.Encoding.ASCII.GetBytes(data), 0, dataP, data.Length);
                 result = RegistryInterop.RegSetValueEx(hKey, "Border Motion Enable", 0, Microsoft.Win32.RegistryValueKind.String, dataP, data.Length);
-                result = RegistryInterop.RegQueryInfoKey(hKey, out lpQueryClass, ref thing, new IntPtr(), out thing3, out thing10, out thing10, out thing2, out thing10, out thing10, out thing10, new IntPtr());
+                result = RegistryInterop.RegQueryInfoKey(hKey, out lpQueryClass, ref classLength, new IntPtr(), out subKeyCount, out unused, out unused, out valueCount, out unused, out unused, out unused, new IntPtr());
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(dataP);
             }
 
